@@ -218,6 +218,7 @@ public class Meshbuilder {
 	}
 
 	public void ApplyColor() {
+		mMesh.colors = mColor.ToArray();
 	}
 
 	public Vector3 GetVertex(int index) {
