@@ -123,6 +123,8 @@ public class JobTests : GameTest
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Cat"));
 		Assert.Equal(new[] { "0", "0", "0", "1", "0", "0", "0", "1" },
 			new[] { "CurrentThousands", "CurrentHundreds", "CurrentTens", "CurrentDigit", "HighThousands", "HighHundreds", "HighTens", "HighDigit" }.Select(Sprite));
+		Assert.Same(ScoreManager.Instance.LargeNumberSpriteArray[1], GameObject.Find("CurrentDigit").GetComponent<Image>().sprite);
+		Assert.Same(ScoreManager.Instance.SmallNumberSpriteArray[1], GameObject.Find("HighDigit").GetComponent<Image>().sprite);
 		Assert.Equal(new[] { 90f, 0f, 0f }, new[] { Y("CurrentDigit"), Y("HighDigit"), Y("Cup") });
 		Assert.Contains("sound: NewHighscore at volume 1.00", Printed());
 		Start();
@@ -130,21 +132,17 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void ALeaningTowerWobblesOneSoundAtATimeThenFalls()
+	public void ATowerStackedOffCentreWobblesThenFalls()
 	{
 		Play();
 		Land();
-		GameObject tower = GameObject.FindGameObjectsWithTag("Cat").Single(c => c.GetComponent<Tower>() != null);
-		tower.GetComponent<Rigidbody2D>().freezeRotation = true;
-		tower.transform.rotation = Quaternion.Euler(0, 0, 20);
+		Tower tower = GameObject.FindGameObjectsWithTag("Cat").Select(c => c.GetComponent<Tower>()).Single(t => t != null);
 		Printed();
-		Do("wait 1.1");
-		Assert.Equal(3, Count(Printed(), "sound: towerWobbles at volume 1.00"));
-		Assert.False(tower.GetComponent<Tower>().IsFallen);
-		tower.transform.rotation = Quaternion.Euler(0, 0, 50);
-		Do("wait 0.1");
-		Assert.True(tower.GetComponent<Tower>().IsFallen);
-		Assert.Contains("sound: towerCrashes at volume 1.00", Printed());
+		Throw(100, 161, 2);
+		string printed = Printed();
+		Assert.Equal(1, Count(printed, "sound: towerWobbles at volume 1.00"));
+		Assert.True(printed.IndexOf("towerWobbles") < printed.IndexOf("towerCrashes"));
+		Assert.True(tower.IsFallen);
 	}
 
 	[Fact]
@@ -153,6 +151,7 @@ public class JobTests : GameTest
 		Play();
 		Assert.DoesNotContain("Fullscreen ad", Printed());
 		Miss();
+		Assert.Contains("sound: NewScore at volume 1.00", Printed());
 		Do("click PlayButton", "wait 0.3");
 		Assert.InRange(Alpha("PlayButton"), 0.01f, 0.99f);
 		Do("wait 0.4");

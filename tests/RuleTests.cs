@@ -81,8 +81,8 @@ public class RuleTests : GameTest
 			go.transform.rotation = Quaternion.Euler(0, 0, angle);
 			Tower tower = go.AddComponent<Tower>();
 			Printed();
-			Do("wait 0.1");
-			Assert.Equal(wobbles, Printed().Contains("towerWobbles"));
+			Do("wait 1.1");
+			Assert.Equal(wobbles ? 3 : 0, Count(Printed(), "sound: towerWobbles at volume 1.00"));
 			Assert.Equal(falls, tower.IsFallen);
 			Object.Destroy(go);
 		}
