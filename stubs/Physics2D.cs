@@ -21,17 +21,11 @@ namespace UnityEngine
 
 	public class Rigidbody2D : Component
 	{
-		private float _mass = 1;
+		public float mass = 1;
 		private bool _freezeRotation;
 		internal Body _body;
 		internal Vector3 _lastPosition;
 		internal float _lastAngle;
-
-		public float mass
-		{
-			get { return _mass; }
-			set { _mass = value; }
-		}
 
 		public bool freezeRotation
 		{
