@@ -138,7 +138,7 @@ namespace UnityEngine
 
 		public static int targetFrameRate;
 
-		private static string s_persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Program");
+		private static string s_persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "Program");
 
 		/// <summary>The program's folder under the user's application data, made on first use; a host may point it elsewhere.</summary>
 		public static string persistentDataPath
