@@ -15,7 +15,6 @@ namespace UnityEngine
 {
 	public enum ForceMode2D
 	{
-		Force,
 		Impulse
 	}
 
@@ -38,16 +37,13 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>An impulse changes the velocity by force / mass at once; a force acts over the step.</summary>
-		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+		/// <summary>An impulse changes the velocity by force / mass at once.</summary>
+		public void AddForce(Vector2 force, ForceMode2D mode)
 		{
 			Physics2D.Sync();
 			if (_body == null)
 				return;
-			if (mode == ForceMode2D.Impulse)
-				_body.ApplyLinearImpulse(new AVector2(force.x, force.y));
-			else
-				_body.ApplyForce(new AVector2(force.x, force.y));
+			_body.ApplyLinearImpulse(new AVector2(force.x, force.y));
 		}
 
 		internal override Component Copy()
@@ -61,10 +57,9 @@ namespace UnityEngine
 	public class BoxCollider2D : Behaviour
 	{
 		public Vector2 size = new Vector2(1, 1);
-		public Vector2 offset;
 		internal Fixture _fixture;
 		internal Body _static;
-		internal (Vector3 position, float angle, Vector2 size, Vector2 offset) _shape;
+		internal (Vector3 position, float angle, Vector2 size) _shape;
 
 		internal override Component Copy()
 		{
@@ -253,13 +248,12 @@ namespace UnityEngine
 				}
 				body = c._static;
 			}
-			var shape = (position, angle, c.size, c.offset);
+			var shape = (position, angle, c.size);
 			if (c._fixture != null && c._fixture.Body == body && Close(shape, c._shape))
 				return;
 			if (c._fixture != null)
 				c._fixture.Body.Remove(c._fixture);
-			Vector3 center = position + Transform.Turn(c.offset, angle);
-			Vertices box = PolygonTools.CreateRectangle(c.size.x / 2, c.size.y / 2, new AVector2(center.x, center.y), angle * Mathf.Deg2Rad);
+			Vertices box = PolygonTools.CreateRectangle(c.size.x / 2, c.size.y / 2, new AVector2(position.x, position.y), angle * Mathf.Deg2Rad);
 			c._fixture = body.CreatePolygon(box, 1);
 			c._fixture.Tag = c;
 			c._fixture.Friction = 0.4f;
@@ -268,9 +262,9 @@ namespace UnityEngine
 				s_colliders.Add(c);
 		}
 
-		private static bool Close((Vector3 position, float angle, Vector2 size, Vector2 offset) a, (Vector3 position, float angle, Vector2 size, Vector2 offset) b)
+		private static bool Close((Vector3 position, float angle, Vector2 size) a, (Vector3 position, float angle, Vector2 size) b)
 		{
-			return (a.position - b.position).magnitude < 1e-4f && Math.Abs(a.angle - b.angle) < 1e-3f && (a.size - b.size).magnitude < 1e-6f && (a.offset - b.offset).magnitude < 1e-6f;
+			return (a.position - b.position).magnitude < 1e-4f && Math.Abs(a.angle - b.angle) < 1e-3f && (a.size - b.size).magnitude < 1e-6f;
 		}
 
 		private static void Detach(BoxCollider2D c)
