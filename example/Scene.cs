@@ -51,7 +51,7 @@ public static class Scene
 		spawner.ThrowPower = 60;
 		spawner.MinArrowLength = 10;
 		spawner.MinMagnitude = 10;
-		spawner.MaxMagnitude = 40;
+		spawner.MaxMagnitude = 50;
 		AimingArrow arrow = Make("Arrow", spawner.gameObject, -2, 0, typeof(AimingArrow)).GetComponent<AimingArrow>();
 		arrow.material = new Material("Arrow");
 		arrow.Length = 0.3f;

@@ -18,7 +18,7 @@ public class RuleTests : GameTest
 		Throw(260, 460, 1);
 		Assert.DoesNotContain("catLunched", Printed());
 		Throw(10, 10, 0.1f);
-		Assert.Contains("sound: meeow at volume 0.95", Printed());
+		Assert.Contains("sound: meeow at volume 1.04", Printed());
 	}
 
 	[Fact]
