@@ -144,11 +144,9 @@ public class ScoreManager : MonoBehaviour {
 		//Increase score
 		++_currentScore;
 
-		//Check if max score is reached after increment
-		//If max score wasn't reached, update textures
-		if (!CheckMaxScoreReached()) {
-			UpdateDisplayScore(_currentScore);
-		}
+		//Check if max score is reached after increment, then update textures
+		CheckMaxScoreReached();
+		UpdateDisplayScore(_currentScore);
 	}
 
 	//Returns whether a new highscore is reached

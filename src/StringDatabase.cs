@@ -76,11 +76,11 @@ public class StringDatabase {
 				.getTranslation(m_sLanguage);
 		} catch (Exception exc) {
 			// e.g. an id with only an en-US text on a de-DE system logs this line and returns the
-			// English text.
+			// English text; an id with no entry at all logs it and returns null.
 			Debug.Log("There is no entry for " + id + " in " + m_sLanguage + ". " + exc.Message);
 			return strings
-				.First()
-				.getTranslation("en-US");
+				.FirstOrDefault()
+				?.getTranslation("en-US");
 		}
 	}
 }

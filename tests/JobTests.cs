@@ -224,6 +224,7 @@ public class JobTests : GameTest
 			Assert.Contains("There's already an entry for de-DE", Printed());
 			Assert.Equal(new[] { "Spielen", "Quit" }, new[] { german.GetString("play"), german.GetString("quit") });
 			Assert.Contains("There is no entry for quit in de-DE", Printed());
+			Assert.Null(german.GetString("missing"));
 			Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-GB");
 			var english = new StringDatabase();
 			english.Init("jobs.xml");

@@ -95,6 +95,7 @@ public class RuleTests : GameTest
 		for (int i = 0; i < 10005; i++)
 			ScoreManager.Instance.IncreaseScore();
 		Assert.Equal(9999, ScoreManager.Instance.Score);
+		Assert.Equal("9", Sprite("ScoreDigit"));
 		Assert.True(ScoreManager.Instance.NewHighscoreReached());
 		Assert.False(ScoreManager.Instance.NewHighscoreReached());
 		ScoreManager.Instance.ResetScore();
