@@ -146,37 +146,37 @@ public class SpawnScript : MonoBehaviour
 
         if (_isAiming && !_waitForEnd)
         {
-            Vector2 _aimVector = GetCurrentAimVector();
+            Vector2 aimVector = GetCurrentAimVector();
 
             bool hideArrow = false;
             bool fixAngle = false;
-            if (_aimVector.magnitude < 4.0f)
+            if (aimVector.magnitude < 4.0f)
             {
                 hideArrow = true;
             }
-            else if(_aimVector.magnitude < 10.0f)
+            else if(aimVector.magnitude < 10.0f)
             {
                 fixAngle = true;
             }
 
-            if(_aimVector.magnitude == 0)
+            if(aimVector.magnitude == 0)
             {
-                _aimVector = new Vector2(0.0f, 1.0f);
+                aimVector = new Vector2(0.0f, 1.0f);
             }
 
-            if (_aimVector.magnitude > MaxMagnitude)
+            if (aimVector.magnitude > MaxMagnitude)
             {
-                _aimVector = _aimVector.normalized * MaxMagnitude;
+                aimVector = aimVector.normalized * MaxMagnitude;
             }
-            else if (_aimVector.magnitude < MinArrowLength)
+            else if (aimVector.magnitude < MinArrowLength)
             {
-                _aimVector = _aimVector.normalized * MinArrowLength;
+                aimVector = aimVector.normalized * MinArrowLength;
             }
 
             float magnitude = 0.01f;
-            _arrowComponent.Length = _aimVector.magnitude * magnitude;
+            _arrowComponent.Length = aimVector.magnitude * magnitude;
 
-            float angle = GetAimAngle(_aimVector);
+            float angle = GetAimAngle(aimVector);
             if (fixAngle)
             {
                 if (!_gotfirstAngle)
