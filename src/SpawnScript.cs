@@ -173,8 +173,7 @@ public class SpawnScript : MonoBehaviour
                 aimVector = aimVector.normalized * MinArrowLength;
             }
 
-            float magnitude = 0.01f;
-            _arrowComponent.Length = aimVector.magnitude * magnitude;
+            _arrowComponent.Length = aimVector.magnitude * 0.01f;
 
             float angle = GetAimAngle(aimVector);
             if (fixAngle)
@@ -199,8 +198,7 @@ public class SpawnScript : MonoBehaviour
 
             _arrowComponent.SetValid(isValid);
             _arrowTransform.eulerAngles = new Vector3(0.0f, 0.0f, angle);
-            Vector3 v3 = new Vector3(_arrowDefaultPosition.x - (_catDefaultPosition.x - currentCat.transform.position.x), _arrowTransform.transform.position.y, _arrowTransform.transform.position.z);
-            _arrowTransform.position = v3;
+            _arrowTransform.position = new Vector3(_arrowDefaultPosition.x - (_catDefaultPosition.x - currentCat.transform.position.x), _arrowTransform.transform.position.y, _arrowTransform.transform.position.z);
 
             if (!hideArrow)
             {
