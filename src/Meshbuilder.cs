@@ -155,7 +155,7 @@ public class Meshbuilder {
 		float endRad = endAngle * Mathf.Deg2Rad;
 
 		//our stepsize. The amount of steps between start and end
-		float stepsAngle = (endRad - startRad) / (float)steps;
+		float stepsAngle = (endRad - startRad) / steps;
 
 		//variable helpers
 		float helpX;
@@ -234,7 +234,6 @@ public class Meshbuilder {
 	/// change the mesh while the list, and any later ApplyVertex, keep the old positions.
 	/// </summary>
 	public void SaveVertexBuffer() {
-		SavedVertex = new Vector3[mVertex.Count];
 		SavedVertex = mVertex.ToArray();
 	}
 
